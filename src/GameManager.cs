@@ -39,6 +39,17 @@ public class SegmentInput
 }
 
 [System.Serializable]
+public class PlaySegment
+{
+    public float segmentDuration;
+    public float spawnArea;
+    public float spawnStart;
+    public int roadCross;
+    public int frequencyMultiplier;
+    public int[] activeLane;
+}
+
+[System.Serializable]
 public class LifeSaveInfo
 {
     public float distanceTraveled;
