@@ -135,6 +135,7 @@ public class GameManager : MonoBehaviour {
         canAddGoldToWallet = true;
         Leaderboard.canReportScore = true;
         QualitySettings.antiAliasing = 0;      
+        Vungle.onAdFinishedEvent += OnAdFinished;
         roadChunkFinishedCount = 0;
         currentSpeedInc = 0;
         lastSpeedIncChunkNumber = 0;
@@ -237,6 +238,10 @@ public class GameManager : MonoBehaviour {
         driverStartPos = Driver.transform.localPosition;
         driverStartRot = Driver.transform.rotation;
         Driver.SetActive(true);
+        // A revived or replayed run goes straight on.
+        if (PlayerPrefManager.GetLifeRestartStatus() == 1 || PlayerPrefManager.GetLifeRestartStatus() == 2) {
+            onPlayButton();
+        }
     }
 
     public void startCountDown() {
@@ -593,6 +598,16 @@ public class GameManager : MonoBehaviour {
         Vungle.playAdWithOptions(parameters);
 
     }
+    // The finished ad gives the reward chosen in onAdShow.
+    void OnAdFinished() {
+        UpdateCurrency(PlayerPrefManager.GetAdRewardOption());
+        UpdateCurrency(2);
+    }
+
+    void OnDestroy() {
+        Vungle.onAdFinishedEvent -= OnAdFinished;
+    }
+
     // Update Currency Panel
     public void UpdateCurrency(int i = 0) {
         var itemId = string.Empty;
@@ -652,6 +667,17 @@ public class GameManager : MonoBehaviour {
         PlayerPrefManager.SetAudioPref(audioPref);
         PlayerPrefManager.SetRestartStatus(0);
         Application.Quit();
+    }
+
+    public void onPlayButton() {
+        playButtonPressed = true;
+        gameStart = true;
+        MainMenu.SetActive(false);
+        // Statuses 1 and 2 start the powerup spawner themselves.
+        if (PlayerPrefManager.GetLifeRestartStatus() == 0) {
+            GetComponent<PowerupSpawner>().StartSpawn();
+        }
+        startCountDown();
     }
 
     public void onHomeButton() {

@@ -101,6 +101,7 @@ public class Leaderboard : MonoBehaviour
         else
         {
             // When signed out, the report is retried through mode 2 after sign-in.
+            scoreToReport = score;
             LogIn(2);
         }
 

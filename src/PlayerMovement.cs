@@ -202,6 +202,7 @@ public class PlayerMovement : MonoBehaviour {
 		_rb = GetComponent<Rigidbody> ();
 
 		groundAuto_Anim = GetComponentInChildren<Animator> ();
+		ChangeVehicle ();
 		populateUpgrades ();
 	
 		if (GameManager.gameMode == "Auto") {

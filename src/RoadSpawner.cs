@@ -26,10 +26,16 @@ public class RoadSpawner : MonoBehaviour {
         PM = GameObject.FindWithTag("Player").GetComponent<PlayerMovement>();
     }
     /// <summary>
-    /// Dims the main light to 0.1 inside tunnels and restores it to 1 on any other section.
+    /// Allows a turn, tells whether the player is on a bridge (whose first six children mark its
+    /// path), and dims the main light to 0.1 inside tunnels and restores it to 1 on any other section.
     /// </summary>
     private void OnTriggerEnter(Collider other) {
         if (other.gameObject.tag == "Player") {
+            GameManager.canTurn = true;
+            GM.playerOnBridge = gameObject.tag == "Road_Bridge";
+            for (int i = 0; GM.playerOnBridge && i < PM.bridgeMarkers.Length; i++) {
+                PM.bridgeMarkers[i] = transform.GetChild(i).position;
+            }
             if (gameObject.tag == "Road_Tunnel") {
                 GameObject.FindGameObjectWithTag("MLight").GetComponent<Light>().intensity = 0.1f;
             } else {
@@ -111,6 +117,7 @@ public class RoadSpawner : MonoBehaviour {
             }
             spawnLoc = new Vector3(gameObject.transform.position.x + roadlength, 0f, 0f);
             road[0].transform.position = spawnLoc;
+            GM.shuffle = true;
             if(runOnce)
                 PM.StopForTut();
         }

@@ -27,7 +27,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        static JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
