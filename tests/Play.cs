@@ -69,7 +69,7 @@ public abstract class Play
         }
         Load(1);
         GM.onPlayButton();
-        Host.RunSeconds(3.1f);
+        RunUntil(() => !GameManager.WaitForIt);
     }
 
     /// <summary>Runs frames until done; false when seconds ran out first.</summary>

@@ -40,3 +40,46 @@ public class StartTests : Play
         Assert.False(Social.localUser.authenticated);
     }
 }
+
+public class LoadAndPrefsTests : Play
+{
+    [Fact]
+    public void GameSceneLaysTheRoadAndShowsTheWallet()
+    {
+        Soomla.Store.StoreInventory.GiveItem(Soomla.Store.Example.AutoGameAssets.GOLD_CURRENCY_ITEM_ID, 120);
+        PlayerPrefManager.SetAudioPref(1);
+        Load(1);
+        Assert.EndsWith(">120", GM.goldCount.text);
+        Assert.Equal("Road", GameManager.currentRoadChunk.tag);
+        Assert.Equal(0f, GameManager.currentRoadChunk.position.x);
+        // The tutorial's road segment starts with a left.
+        Assert.Equal("Road_Left", GameManager.nextRoadChunk.tag);
+        Assert.Equal(400f, GameManager.nextRoadChunk.position.x);
+        Assert.Equal(2, GameManager.TunnelLoc.Count);
+        Assert.NotEmpty(GameManager.bridgeColliders);
+        Assert.True(GM.MainMenu.activeSelf);
+        Assert.True(GameManager.WaitForIt);
+        Assert.Equal(1f, GM.backgroundMusic.volume);
+    }
+
+    [Fact]
+    public void SavedValuesReadBackAndUnsetOnesHaveDefaults()
+    {
+        Assert.Equal("null", PlayerPrefManager.GetVungleDateValue());
+        Assert.Equal(0, PlayerPrefManager.GetLife());
+        Assert.Equal(string.Empty, PlayerPrefManager.GetLifeData());
+        Assert.True(PlayerPrefManager.GetTutorialActive(3));
+        PlayerPrefManager.SetTutorialActive(false, 9);
+        Assert.True(PlayerPrefManager.GetTutorialActive(9));
+        PlayerPrefManager.UpdateLives();
+        PlayerPrefManager.UpdateLives();
+        Assert.Equal(2, PlayerPrefManager.GetLife());
+        PlayerPrefManager.SaveForContinue("{\"coinCount\":30}");
+        Assert.Equal(1, PlayerPrefManager.GetLifeRestartStatus());
+        Assert.Equal("{\"coinCount\":30}", PlayerPrefManager.GetLifeData());
+        PlayerPrefManager.SavePlayerState(1.5f, 300, 1);
+        Assert.Equal(1.5f, PlayerPrefManager.GetDistance());
+        Assert.Equal(300, PlayerPrefManager.GetScore());
+        Assert.Equal(1, PlayerPrefManager.GetAudioPref());
+    }
+}
