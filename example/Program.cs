@@ -79,22 +79,27 @@ public static class Program
     /// <summary>On the next bridge the user fails to dodge: they steer into the oncoming bikes' lane.</summary>
     static void CrashOnBridge()
     {
-        PlayUntil(() => pm.playerDead, 240f, () => {
-            float playerX = pm.transform.position.x, gap = float.MaxValue, dz = 0f;
-            foreach (BikeZigZag bike in Host.FindObjectsOfType<BikeZigZag>()) {
-                Vector3 p = bike.transform.position;
-                if (gm.playerOnBridge && p.x > playerX && p.x - playerX < gap) {
-                    gap = p.x - playerX;
-                    dz = p.z - pm.transform.position.z;
-                }
-            }
-            if (Mathf.Abs(dz) > 1f) {
-                Input.SetTouches(new Touch { position = new Vector2(dz > 0f ? 300f : 1600f, 400f), phase = TouchPhase.Stationary });
-            } else {
-                Input.SetTouches();
-            }
-        });
+        PlayUntil(() => pm.playerDead, 240f, () => SteerIntoBike(gm, pm));
         Input.SetTouches();
+    }
+
+    /// <summary>On a bridge, holds the side of the screen towards the lane of the nearest bike ahead.</summary>
+    public static void SteerIntoBike(GameManager gm, PlayerMovement pm)
+    {
+        Vector3 player = pm.transform.position;
+        float gap = float.MaxValue, dz = 0f;
+        foreach (BikeZigZag bike in Host.FindObjectsOfType<BikeZigZag>()) {
+            Vector3 p = bike.transform.position;
+            if (gm.playerOnBridge && p.x > player.x && p.x - player.x < gap) {
+                gap = p.x - player.x;
+                dz = p.z - player.z;
+            }
+        }
+        if (Mathf.Abs(dz) > 1f) {
+            Input.SetTouches(new Touch { position = new Vector2(dz > 0f ? 300f : 1600f, 400f), phase = TouchPhase.Stationary });
+        } else {
+            Input.SetTouches();
+        }
     }
 
     /// <summary>Runs frames until done or out of time, answering the tutorial as a user would.</summary>

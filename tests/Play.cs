@@ -115,21 +115,8 @@ public abstract class Play
     protected static bool RideIntoBike(float seconds = 60f)
     {
         RunUntil(() => GM.playerOnBridge, seconds);
-        return RunUntil(() => Host.FindObjectsOfType<BikeZigZag>().Exists(b => b.GetComponent<BoxCollider>().bounds.Intersects(PM.GetComponent<BoxCollider>().bounds)), 10f, () => {
-            float gap = float.MaxValue, dz = 0f;
-            foreach (BikeZigZag bike in Host.FindObjectsOfType<BikeZigZag>()) {
-                Vector3 p = bike.transform.position;
-                if (p.x > PlayerPos.x && p.x - PlayerPos.x < gap) {
-                    gap = p.x - PlayerPos.x;
-                    dz = p.z - PlayerPos.z;
-                }
-            }
-            if (Mathf.Abs(dz) > 1f) {
-                Hold(dz > 0f ? 300f : 1600f);
-            } else {
-                Input.SetTouches();
-            }
-        });
+        return RunUntil(() => Host.FindObjectsOfType<BikeZigZag>().Exists(b => b.GetComponent<BoxCollider>().bounds.Intersects(PM.GetComponent<BoxCollider>().bounds)),
+            10f, () => Program.SteerIntoBike(GM, PM));
     }
 
     protected static int Gold() => StoreInventory.GetItemBalance(StoreInfo.Currencies[0].ItemId);
