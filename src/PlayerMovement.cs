@@ -1078,7 +1078,8 @@ public class PlayerMovement : MonoBehaviour {
 
 	public void cancelFlight(){
 		if (flying) {
-			CancelInvoke ();
+			CancelInvoke ("flightTimer");
+			CancelInvoke ("flightFlickerEnable");
 			flightTimer ();
 			vehicleBringingDown = true;
 		}

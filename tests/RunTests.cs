@@ -110,11 +110,20 @@ public class RunTests : Play
     {
         StartRun();
         RunUntil(() => GameManager.nextRoadChunk.tag == "Road_Left");
+        // A turbo of the segment's own runs out first.
+        RunUntil(() => !PM.turboMode, 5f);
+        PlacePickup("LPG");
+        Assert.True(RunUntil(() => PM.turboMode, 5f));
+        float turboStart = Time.time;
         PlacePickup("Flight");
         Assert.True(RunUntil(() => PM.flightMode, 5f));
         Assert.True(RunUntil(() => GameManager.nextRoadChunk.tag == "Road_Tunnel", 10f));
         Assert.False(PM.flightMode);
         Assert.True(PM.groundAuto.activeSelf);
+        // The cancel stops the flight's timers alone: the turbo still ends five seconds after its pickup.
+        Assert.True(PM.turboMode);
+        Assert.True(RunUntil(() => !PM.turboMode, 5f));
+        Assert.Equal(turboStart + 5f, Time.time, 1);
     }
 
     [Fact]
