@@ -21,6 +21,17 @@ namespace Soomla.Store.Example {
             }
         }
 
+        // An upgrade bought before this scene stays off with its charges shown until they are spent.
+        void Start() {
+            foreach (VirtualGood good in StoreInfo.Goods) {
+                int charges = PlayerPrefs.GetInt(good.ItemId + "Activ");
+                if (charges > 0) {
+                    updateCounter(good.ItemId, charges);
+                    Item(good.ItemId).GetComponent<Button>().interactable = false;
+                }
+            }
+        }
+
         public void showEconomyPanel(int i) {
             for (int p = 0; p < economyPanels.Length; p++) {
                 economyPanels[p].SetActive(p == i);

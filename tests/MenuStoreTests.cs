@@ -101,6 +101,12 @@ public class MenuStoreTests : Play
         Assert.False(PlayerPrefs.HasKey("turbo_timeFactor"));
         Item(1, AutoGameAssets.GEM_PACK_ITEM_ID).onClick.Invoke();
         Assert.Equal(0, Gems());
+        // A reloaded scene's window still shows the bought item off with its charges.
+        GM.replayButton();
+        Host.Run(2);
+        Assert.Equal("3", Item(0, "flight_time").transform.Find("Counter").GetComponent<Text>().text);
+        Assert.False(Item(0, "flight_time").interactable);
+        Assert.True(Item(0, "turbo_time").interactable);
     }
 
     [Fact]
