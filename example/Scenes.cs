@@ -40,7 +40,7 @@ public static class Scenes
     {
         Store();
 
-        // The player and its six vehicles, ground and flying; only the auto's ground model is on.
+        // The player and its six vehicles, ground and flying, all off until ChangeVehicle turns one on.
         GameObject player = Obj("Player", null, new Vector3(50f, 0.5f, 0f), typeof(Rigidbody), typeof(AudioSource));
         player.tag = "Player";
         player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
@@ -49,8 +49,8 @@ public static class Scenes
         var sd = player.AddComponent<ScoreDisplay>();
         string[] vehicles = { "Auto", "Ambulance", "Elephant", "Tempo", "Bike", "Cow" };
         foreach (string v in vehicles) {
-            Field(pm, "ground" + v, Model("ground" + v, player.transform, v == "Auto", true));
-            Field(pm, "flying" + v, Model("flying" + v, player.transform, false, false));
+            Field(pm, "ground" + v, Model("ground" + v, player.transform, true, false));
+            Field(pm, "flying" + v, Model("flying" + v, player.transform, false, v == "Auto"));
         }
         foreach (string p in new[] { "exhaustParticles", "turboParticles", "superParticles", "magnetParticles", "brakeparticles", "explosion", "endscreenshade" }) {
             Field(pm, p, Obj(p, player.transform, default)).SetActive(false);
@@ -104,8 +104,8 @@ public static class Scenes
         }
         Obj("RenderOrder").AddComponent<SetRenderOrder>();
 
-        // The driver walks in from the side of the road.
-        GameObject driver = Obj("Driver", null, new Vector3(50f, 0.5f, -6f), typeof(Animator));
+        // The driver rides with the player and walks in from the side of the road (the player faces -x).
+        GameObject driver = Obj("Driver", player.transform, new Vector3(0f, 0f, 6f), typeof(Animator));
         var entry = driver.AddComponent<DriverEntry>();
         entry.autoAudio = player.GetComponent<AudioSource>();
         entry.autoSmoke = pm.exhaustParticles;
@@ -119,7 +119,7 @@ public static class Scenes
 
         GameObject cam = Obj("Main Camera", null, new Vector3(35f, 20f, 0f), typeof(Camera));
         cam.AddComponent<CameraMovement>();
-        Obj("FP Camera", null, new Vector3(50f, 5f, 0f), typeof(Camera)).AddComponent<FPCameraMovement>();
+        Obj("FP Camera", player.transform, new Vector3(0f, 4.5f, 0f), typeof(Camera)).AddComponent<FPCameraMovement>();
         Obj("Lat Camera", null, new Vector3(50f, 30f, 40f), typeof(Camera)).AddComponent<CameraMovement_Lat>();
         sd.mainCamera = cam;
         Obj("Light", null, default, typeof(Light)).tag = "MLight";
@@ -267,18 +267,22 @@ public static class Scenes
         return Host.MakePrefab(powerup);
     }
 
-    /// <summary>A vehicle model: child 0 the body (driver and a part), child 1 its particles.</summary>
-    static GameObject Model(string name, Transform player, bool active, bool animated)
+    /// <summary>
+    /// A vehicle model, off: child 0 the body (driver and a part), child 1 its particles; the
+    /// auto's flying model holds its particles first.
+    /// </summary>
+    static GameObject Model(string name, Transform player, bool animated, bool particlesFirst)
     {
         GameObject model = Obj(name, player);
         if (animated) {
             model.AddComponent<Animator>();
         }
+        GameObject particles = particlesFirst ? Obj("Particles", model.transform) : null;
         GameObject body = Obj("Body", model.transform);
         Obj("Driver", body.transform);
         Obj("Part", body.transform);
-        Obj("Particles", model.transform).SetActive(false);
-        model.SetActive(active);
+        (particles ?? Obj("Particles", model.transform)).SetActive(false);
+        model.SetActive(false);
         return model;
     }
 

@@ -60,6 +60,9 @@ public class CrashTests : Play
         var driver = Host.FindObjectOfType<DriverEntry>();
         Assert.True(RunUntil(() => driver.walkingDriver.activeSelf, 3f));
         Assert.Contains("Walk", driver.GetComponent<Animator>().triggers);
+        Assert.Equal(PlayerPos.x, driver.transform.position.x, 1);
+        Host.RunSeconds(2f);
+        Assert.InRange(driver.transform.position.z - PlayerPos.z, 6f, 8f);
         Assert.True(RunUntil(() => PM.scoreCountIncrement, 5f));
         Assert.Equal(7, PlayerPrefManager.GetBackStatus());
     }

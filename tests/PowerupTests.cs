@@ -100,12 +100,16 @@ public class PowerupTests : Play
         Assert.True(RunUntil(() => PM.powerupText.text == "FLIGHT", 5f));
         Assert.True(PM.flyingAuto.activeSelf);
         Assert.False(PM.groundAuto.activeSelf);
+        GameObject body = PM.flyingAuto.transform.Find("Body").gameObject, particles = PM.flyingAuto.transform.Find("Particles").gameObject;
+        Assert.True(particles.activeSelf);
         Host.RunSeconds(2f);
         Assert.True(PlayerPos.y > 14f);
         Host.RunSeconds(3.1f);
         Assert.False(PM.flightMode);
         Assert.True(PM.groundAuto.activeSelf);
         Assert.False(PM.flyingAuto.activeSelf);
+        Assert.True(body.activeSelf);
+        Assert.False(particles.activeSelf);
         Assert.Equal(180f, PM.transform.eulerAngles.y, 1);
         Host.RunSeconds(1f);
         Assert.True(PlayerPos.y < 0.5f);

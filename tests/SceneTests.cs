@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,6 +44,9 @@ public class SceneTests : Play
         Assert.Equal(PlayerPos.x - 15f, main.position.x, 1);
         Assert.Equal(PlayerPos.y + 20f, main.position.y, 1);
         Assert.True(side.position.z < 40f);
+        Transform firstPerson = GameObject.Find("FP Camera").transform;
+        Assert.Equal(PlayerPos.x, firstPerson.position.x, 1);
+        Assert.Equal(PlayerPos.y + 4.5f, firstPerson.position.y, 1);
         PlacePickup("Flight");
         Assert.True(RunUntil(() => PM.flightMode, 5f));
         Host.Frame();
@@ -56,7 +60,13 @@ public class SceneTests : Play
         PlayerPrefManager.SetVehicle(2);
         StartRun();
         Host.RunSeconds(1f);
-        Assert.True(PM.groundElephant.activeSelf);
+        var on = new List<string>();
+        foreach (Transform model in PM.transform) {
+            if (model.gameObject.activeSelf && (model.name.StartsWith("ground") || model.name.StartsWith("flying"))) {
+                on.Add(model.name);
+            }
+        }
+        Assert.Equal(new[] { "groundElephant" }, on);
         Assert.Equal("Elephant", PM._autoSound.clip.name);
         // The elephant keeps its engine pitch and has its own camera height.
         Assert.Equal(1f, PM._autoSound.pitch);
