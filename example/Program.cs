@@ -44,7 +44,7 @@ public static class Program
         gm.CheckLifeRequirement();
         Host.Frame();
         EnterGame();
-        Say($"Revived run: coins {gm.auto_score}, distance so far {GameManager.old_distance:F2}, on {GameManager.currentRoadChunk.tag} then {GameManager.nextRoadChunk.tag}; gems {Gems()}");
+        Say($"Revived run: coins {gm.auto_score}, distance so far {GameManager.old_distance:F2}, from the start of a {GameManager.currentRoadChunk.tag}; gems {Gems()}");
         CrashOnBridge();
         Say($"Crash again! Revive offer: {pm.lifeCost.text.Replace("<color=#00000000>:gem:</color>", " gems")}; no thanks");
         PlayUntil(() => pm.replayButton.activeSelf, 10f);

@@ -15,6 +15,7 @@ public static class Scenes
     };
     public static readonly string[] PowerupTags = { "LPG", "Magnet", "Flight", "Super" };
     public const string LeaderboardId = "best_runs";
+    public const float StartX = -10f;
 
     public static void Register()
     {
@@ -41,7 +42,8 @@ public static class Scenes
         Store();
 
         // The player and its six vehicles, ground and flying, all off until ChangeVehicle turns one on.
-        GameObject player = Obj("Player", null, new Vector3(50f, 0.5f, 0f), typeof(Rigidbody), typeof(AudioSource));
+        // The player starts just before the first chunk's gate (x 0 to 20), so that gate lays the next chunk.
+        GameObject player = Obj("Player", null, new Vector3(StartX, 0.5f, 0f), typeof(Rigidbody), typeof(AudioSource));
         player.tag = "Player";
         player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         player.AddComponent<BoxCollider>().size = new Vector3(8f, 8f, 8f);
@@ -117,10 +119,10 @@ public static class Scenes
         entry.dancingDriver = Obj("dancingDriver", driver.transform);
         entry.dancingDriver.SetActive(false);
 
-        GameObject cam = Obj("Main Camera", null, new Vector3(35f, 20f, 0f), typeof(Camera));
+        GameObject cam = Obj("Main Camera", null, new Vector3(StartX - 15f, 20f, 0f), typeof(Camera));
         cam.AddComponent<CameraMovement>();
         Obj("FP Camera", player.transform, new Vector3(0f, 4.5f, 0f), typeof(Camera)).AddComponent<FPCameraMovement>();
-        Obj("Lat Camera", null, new Vector3(50f, 30f, 40f), typeof(Camera)).AddComponent<CameraMovement_Lat>();
+        Obj("Lat Camera", null, new Vector3(StartX, 30f, 40f), typeof(Camera)).AddComponent<CameraMovement_Lat>();
         sd.mainCamera = cam;
         Obj("Light", null, default, typeof(Light)).tag = "MLight";
         var board = Obj("Leaderboard").AddComponent<Leaderboard>();

@@ -13,6 +13,8 @@ public class ObjectPooler : MonoBehaviour {
     public float segmentTime;
     List<GameObject>[] pool;
     float roadlength = 400f;
+    // The saved next chunk kind of a resumed run, until it is laid.
+    int resumeKind = -1;
     GameManager GM;
     Transform player;
 
@@ -41,26 +43,22 @@ public class ObjectPooler : MonoBehaviour {
             return;
         }
 
-        int currentKind = 0, nextKind;
+        int currentKind = 0;
         // Status 1 resumes a revived run on the chunks and the segment it was saved with.
         if (PlayerPrefManager.GetLifeRestartStatus() == 1) {
             currentKind = GameManager.contData.currentRoadChunkIndex;
-            nextKind = GameManager.contData.nextRoadChunkIndex;
+            resumeKind = GameManager.contData.nextRoadChunkIndex;
             GameManager.roadSegment = GameManager.contData.roadSegment;
             GameManager.roadSubIndex = GameManager.contData.roadSubIndex;
         } else {
             // Segment 0 is the tutorial's road.
             GameManager.roadSegment = PlayerPrefManager.GetTutorialActive(0) ? 0 : 1;
             GameManager.roadSubIndex = 0;
-            nextKind = NextRoadKind();
         }
-        GameManager.currentRoadChunk = TakeChunk(currentKind).transform;
+        // Only the first chunk is laid; the player starts before its gate, which lays the next one
+        // as every gate does.
+        GameManager.currentRoadChunk = GameManager.nextRoadChunk = TakeChunk(currentKind).transform;
         GameManager.currentRoadChunk.position = Vector3.zero;
-        // The next chunk goes one length of the current one further, as RoadSpawner lays them.
-        string tag = GameManager.currentRoadChunk.tag;
-        float length = (tag == "Road_Tunnel") ? 800f : (tag == "Road_Bridge") ? 1600f : roadlength;
-        GameManager.nextRoadChunk = TakeChunk(nextKind).transform;
-        GameManager.nextRoadChunk.position = new Vector3(length, 0f, 0f);
     }
 
     /// <summary>
@@ -70,7 +68,9 @@ public class ObjectPooler : MonoBehaviour {
     public List<GameObject> GetPooledObject(int lpg, int magnet, int flight, int super) {
         List<GameObject> objects = new List<GameObject>();
         if (gameObject.tag == "RoadPool") {
-            objects.Add(TakeChunk(NextRoadKind()));
+            // A resumed run lays its saved next chunk first.
+            objects.Add(TakeChunk(resumeKind >= 0 ? resumeKind : NextRoadKind()));
+            resumeKind = -1;
             return objects;
         }
         int[] asked = { lpg, magnet, flight, super };

@@ -81,10 +81,19 @@ public class CrashTests : Play
         Assert.Equal(coins, GM.auto_score);
         Assert.Equal(distance, GameManager.old_distance);
         Assert.Equal("Road_Bridge", GameManager.currentRoadChunk.tag);
-        Assert.Equal(1600f, GameManager.nextRoadChunk.position.x);
         Host.Frame();
         Assert.False(GM.MainMenu.activeSelf);
         Assert.True(RunUntil(() => !GameManager.WaitForIt, 3.1f));
+        // The restored bridge's gate starts its path and bikes, and lays the saved next chunk after it.
+        GM.setContact();
+        Assert.True(RunUntil(() => GM.playerOnBridge, 2f));
+        Transform bridge = GameManager.currentRoadChunk, bike = bridge.GetComponentInChildren<BikeZigZag>().transform;
+        float bikeX = bike.position.x;
+        Assert.True(RunUntil(() => GameManager.nextRoadChunk != bridge, 2f));
+        Assert.Equal(1600f, GameManager.nextRoadChunk.position.x);
+        RunUntil(() => PlayerPos.x > 750f);
+        Assert.Equal(40.5f, PlayerPos.y, 0);
+        Assert.True(bike.position.x < bikeX - 20f);
     }
 
     [Fact]

@@ -46,8 +46,7 @@ public class PowerupTests : Play
         Host.RunSeconds(5f);
         Assert.False(PM.turboMode);
         Assert.False(PM.turboParticles.activeSelf);
-        Host.RunSeconds(1f);
-        Assert.Equal(PM.forwardSpeed, PM.autoSpeed);
+        Assert.True(RunUntil(() => PM.autoSpeed == PM.forwardSpeed, 1f));
     }
 
     [Fact]

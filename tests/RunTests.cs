@@ -33,7 +33,7 @@ public class RunTests : Play
         Assert.Equal("20", PM.speedValue.text);
         Assert.Equal(0.5f + 0.2f * 1.5f, PM._autoSound.pitch, 2);
         // Distance is taken before the step's move, in thousands of units from the start.
-        Assert.InRange(PM.distanceTravelled, (PlayerPos.x - 51f) / 1000f, (PlayerPos.x - 50f) / 1000f);
+        Assert.InRange(PM.distanceTravelled, (PlayerPos.x - Scenes.StartX - 1f) / 1000f, (PlayerPos.x - Scenes.StartX) / 1000f);
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class RunTests : Play
         };
         RunUntil(() => GameManager.currentRoadChunk.tag == "Road_Tunnel", 60f, record);
         record();
-        Assert.Equal(new[] { "Road@400", "Road_Com@800", "Road_Left@1200", "Road_Tunnel@1600", "Road_St@2400" }, laid);
+        Assert.Equal(new[] { "Road@0", "Road@400", "Road_Com@800", "Road_Left@1200", "Road_Tunnel@1600", "Road_St@2400" }, laid);
         var light = GameObject.FindWithTag("MLight").GetComponent<Light>();
         Assert.Equal(0.1f, light.intensity);
         Assert.Equal(120f, PM.forwardSpeed);

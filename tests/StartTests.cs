@@ -50,16 +50,22 @@ public class LoadAndPrefsTests : Play
         PlayerPrefManager.SetAudioPref(1);
         Load(1);
         Assert.EndsWith(">120", GM.goldCount.text);
+        // One chunk is laid, before the player; its gate lays the next.
         Assert.Equal("Road", GameManager.currentRoadChunk.tag);
         Assert.Equal(0f, GameManager.currentRoadChunk.position.x);
-        // The tutorial's road segment starts with a left.
-        Assert.Equal("Road_Left", GameManager.nextRoadChunk.tag);
-        Assert.Equal(400f, GameManager.nextRoadChunk.position.x);
+        Assert.Same(GameManager.currentRoadChunk, GameManager.nextRoadChunk);
+        Assert.Single(Host.FindObjectsOfType<RoadSpawner>().FindAll(r => r.transform.position.x >= 0f));
+        Assert.True(PlayerPos.x < 0f);
         Assert.Equal(2, GameManager.TunnelLoc.Count);
         Assert.NotEmpty(GameManager.bridgeColliders);
         Assert.True(GM.MainMenu.activeSelf);
         Assert.True(GameManager.WaitForIt);
         Assert.Equal(1f, GM.backgroundMusic.volume);
+        // The tutorial's road segment starts with a left.
+        GM.onPlayButton();
+        Assert.True(RunUntil(() => GameManager.nextRoadChunk != GameManager.currentRoadChunk, 10f));
+        Assert.Equal("Road_Left", GameManager.nextRoadChunk.tag);
+        Assert.Equal(400f, GameManager.nextRoadChunk.position.x);
     }
 
     [Fact]
