@@ -403,8 +403,8 @@ public class PlayerMovement : MonoBehaviour {
 
 	public void HideDriver(){
 
-		// All pending power-up timers and coroutines are stopped first. The active power-up is
-		// then ended directly so its visuals and speed flags are restored.
+		// All pending power-up timers and coroutines are stopped first. The active power-ups are
+		// then ended directly so their visuals and speed flags are restored.
 		CancelInvoke ();
 		StopAllCoroutines ();
 
@@ -414,15 +414,18 @@ public class PlayerMovement : MonoBehaviour {
 
 		powerupText.text = string.Empty;
 
-		// Only one power-up is ended, taken in the order flight, magnet, turbo, super.
+		// Every active power-up is ended: flight, magnet, turbo and super.
 		if (flying) {
 			flightTimer ();
 			vehicleBringingDown = true;
-		} else if (magnetized) {
+		}
+		if (magnetized) {
 			magnetismTimer ();
-		} else if (turboMode) {
+		}
+		if (turboMode) {
 			turboBoostTimer ();
-		} else if (superMode) {
+		}
+		if (superMode) {
 			SuperPowerTimer ();
 		}
 
@@ -1336,18 +1339,17 @@ public class PlayerMovement : MonoBehaviour {
 	void populateUpgrades(){
 		int[] randoms = new int[2] {0,0};
 		do {
-			// Random.Range with ints excludes the upper bound, so the last good is never picked.
-			// These loops never end if no "General" good exists among the others.
-			randoms [0] = Random.Range (0, StoreInfo.Goods.Count - 1);
+			// These loops never end if no "General" good exists.
+			randoms [0] = Random.Range (0, StoreInfo.Goods.Count);
 		} while (StoreInfo.GetCategoryForVirtualGood (StoreInfo.Goods [randoms [0]].ItemId).Name != "General");
 		do {
-			randoms [1] = Random.Range (0, StoreInfo.Goods.Count - 1);	
+			randoms [1] = Random.Range (0, StoreInfo.Goods.Count);	
 		} while (StoreInfo.GetCategoryForVirtualGood (StoreInfo.Goods [randoms [1]].ItemId).Name != "General");
 
 		// The second pick is redrawn until it differs from the first, so at least two eligible
 		// "General" goods are needed.
 		while (randoms[0] == randoms[1] || StoreInfo.GetCategoryForVirtualGood(StoreInfo.Goods[randoms[1]].ItemId).Name != "General") {
-			randoms [1] = Random.Range (0, StoreInfo.Goods.Count - 1);
+			randoms [1] = Random.Range (0, StoreInfo.Goods.Count);
 		}
 		// Only two goods are picked, so the panel must have at most two children or randoms is
 		// indexed out of range.
