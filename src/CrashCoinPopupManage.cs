@@ -12,17 +12,17 @@ public class CrashCoinPopupManage : MonoBehaviour {
 
 	public void GenerateCoin(Vector2 vehPos)
 	{
-		Vector2 temp1,temp2;
+		Vector2 toAnchorMax,fromAnchorMin;
 		// These are the current distances to anchorMax and anchorMin as screen fractions. They are
 		// reapplied around vehPos, a pixel position, so the rect moves to the crash point at the
 		// same size.
-		temp1.x=GetComponent<RectTransform>().anchorMax.x - transform.position.x/Screen.width;
-		temp1.y=GetComponent<RectTransform>().anchorMax.y - transform.position.y/Screen.height;
-		temp2.x=transform.position.x/Screen.width - GetComponent<RectTransform>().anchorMin.x;
-		temp2.y=transform.position.y/Screen.height - GetComponent<RectTransform>().anchorMin.y;
+		toAnchorMax.x=GetComponent<RectTransform>().anchorMax.x - transform.position.x/Screen.width;
+		toAnchorMax.y=GetComponent<RectTransform>().anchorMax.y - transform.position.y/Screen.height;
+		fromAnchorMin.x=transform.position.x/Screen.width - GetComponent<RectTransform>().anchorMin.x;
+		fromAnchorMin.y=transform.position.y/Screen.height - GetComponent<RectTransform>().anchorMin.y;
 
-		GetComponent<RectTransform>().anchorMax = new Vector2 (vehPos.x/Screen.width + temp1.x,vehPos.y/Screen.height + temp1.y);
-		GetComponent<RectTransform>().anchorMin = new Vector2 (vehPos.x/Screen.width - temp2.x,vehPos.y/Screen.height - temp2.y);
+		GetComponent<RectTransform>().anchorMax = new Vector2 (vehPos.x/Screen.width + toAnchorMax.x,vehPos.y/Screen.height + toAnchorMax.y);
+		GetComponent<RectTransform>().anchorMin = new Vector2 (vehPos.x/Screen.width - fromAnchorMin.x,vehPos.y/Screen.height - fromAnchorMin.y);
 
 		// Child coins are reused round-robin. At least one child is required.
 		transform.GetChild (nextCoin).gameObject.GetComponent<Animator> ().SetTrigger ("coinGen");

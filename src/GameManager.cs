@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour {
         CancelInvoke("CountDownManager");
         isCountingDown = true;
         countdownTime = 3;
-        countdownText.text = string.Empty + countdownTime;
+        countdownText.text = countdownTime.ToString();
         countdown.SetActive(true);
         // Invoke runs on scaled time, so Time.timeScale must already be above 0; pauseGame sets it
         // to 1 before calling this.
@@ -303,7 +303,7 @@ public class GameManager : MonoBehaviour {
 
         countdownAnim.SetTrigger("goIdle");
         countdownTime--;
-        countdownText.text = string.Empty + countdownTime;
+        countdownText.text = countdownTime.ToString();
         countdownAnim.SetTrigger("goAnimate");
 
         // Starting from 3 the label shows 2, 1, 0, so play resumes on the third tick, about three

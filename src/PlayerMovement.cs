@@ -925,13 +925,13 @@ public class PlayerMovement : MonoBehaviour {
 				}
 			}
 
-			finalscorecount.text = string.Empty + ((int)tempscore).ToString ();
-			coinCount.text = string.Empty + tempcoin.ToString ("f0");
-			distanceCount.text = string.Empty + tempdist.ToString ("f2");
+			finalscorecount.text = ((int)tempscore).ToString ();
+			coinCount.text = tempcoin.ToString ("f0");
+			distanceCount.text = tempdist.ToString ("f2");
 
 		}
 
-		speedValue.text = string.Empty + autoSpeed.ToString ("F0");
+		speedValue.text = autoSpeed.ToString ("F0");
 
 		if (superFlicker) {
 			superParticles.SetActive (flickerSwitch);

@@ -210,9 +210,9 @@ public static class PlayerPrefManager
     /// <summary>
     /// Overwrites the life count outright, unlike UpdateLives which adds one.
     /// </summary>
-    public static void SetLife(int newCost)
+    public static void SetLife(int lives)
     {
-        PlayerPrefs.SetInt("Lives", newCost);
+        PlayerPrefs.SetInt("Lives", lives);
     }
 
     public static int GetLife()

@@ -106,14 +106,13 @@ public class PowerupSpawner : MonoBehaviour{
             if(currentFrequencyMultiplier != 0){
                 playerPos = PM.transform.position;
 
-                List<GameObject> A = new List<GameObject>();
-                A = objectPooler.GetPooledObject(currentActiveSide[0], currentActiveSide[1], currentActiveSide[2], currentActiveSide[3]);
+                List<GameObject> powerups = objectPooler.GetPooledObject(currentActiveSide[0], currentActiveSide[1], currentActiveSide[2], currentActiveSide[3]);
 
                 float xpos = 0f;
                 float zpos = 0f;
                 Quaternion rotation = Quaternion.Euler(0f,0f,0f);
 
-                foreach (GameObject A_child in A) {
+                foreach (GameObject powerup in powerups) {
                     // At most currentFrequencyMultiplier powerups are placed per segment. The
                     // counter resets only when the segment changes.
                     if(currentPowerupCounter < currentFrequencyMultiplier){
@@ -140,9 +139,9 @@ public class PowerupSpawner : MonoBehaviour{
                         }
                         // LPG and Magnet are checked only against bridges. All other powerups are
                         // also kept away from tunnels.
-                        if(A_child.tag.Contains("LPG")||A_child.tag.Contains("Magnet")){//LPG and Magnet
+                        if(powerup.tag.Contains("LPG")||powerup.tag.Contains("Magnet")){//LPG and Magnet
                             if(!bridgeBreak){
-                                if(A_child.tag.Contains("LPG")||A_child.tag.Contains("Magnet")||A_child.tag.Contains("Flight")){
+                                if(powerup.tag.Contains("LPG")||powerup.tag.Contains("Magnet")||powerup.tag.Contains("Flight")){
                                     // Raised to 2.5 and placed anywhere within ±8 across the road.
                                     spawnLoc.y = 2.5f;
                                     spawnLoc.z = Random.Range(-8f,8f);    
@@ -150,8 +149,8 @@ public class PowerupSpawner : MonoBehaviour{
                                 // With tinfactory set the object is not moved, but it still counts
                                 // toward the cap.
                                 if(!GameManager.tinfactory){
-                                    A_child.transform.position = spawnLoc;
-                                    A_child.transform.rotation = rotation;
+                                    powerup.transform.position = spawnLoc;
+                                    powerup.transform.rotation = rotation;
                                 }                                                        
                                 // In mixed mode the side alternates after each placed powerup.
                                 if(currentSideSpawnChoice == 3) //3 here is for MIXED
@@ -170,13 +169,13 @@ public class PowerupSpawner : MonoBehaviour{
                             // A blocked powerup is not placed and not counted, so the next pooled
                             // item still gets a chance.
                             if(!bridgeBreak){
-                                if(A_child.tag.Contains("LPG")||A_child.tag.Contains("Magnet")||A_child.tag.Contains("Flight")){
+                                if(powerup.tag.Contains("LPG")||powerup.tag.Contains("Magnet")||powerup.tag.Contains("Flight")){
                                     spawnLoc.y = 2.5f;
                                     spawnLoc.z = Random.Range(-8f,8f);
                                 }
                                 if(!GameManager.tinfactory){
-                                    A_child.transform.position = spawnLoc;
-                                    A_child.transform.rotation = rotation;
+                                    powerup.transform.position = spawnLoc;
+                                    powerup.transform.rotation = rotation;
                                 }
                                 if(currentSideSpawnChoice == 3) //3 here is for MIXED
                                     rightSide = !rightSide;

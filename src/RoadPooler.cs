@@ -14,7 +14,7 @@ public class RoadPooler : MonoBehaviour {
     void Start() {
         pooledObjects = new List<GameObject>();
         for (int i = 0; i < pooledAmount; i++) {
-            GameObject obj = (GameObject)Instantiate(pooledObject, initpos, Quaternion.identity);
+            GameObject obj = Instantiate(pooledObject, initpos, Quaternion.identity);
             pooledObjects.Add(obj);
             initpos.x += roadlength;
         }
@@ -32,7 +32,7 @@ public class RoadPooler : MonoBehaviour {
             }
         }
 
-        GameObject obj = (GameObject)Instantiate(pooledObject);
+        GameObject obj = Instantiate(pooledObject);
         pooledObjects.Add(obj);
         return obj;
     }
